@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// bool values saved as PlayerPrefs ints (1 = true).
+/// </summary>
+public static class PlayerPrefsEx
+{
+	public static void SetBool(string key, bool value)
+	{
+		PlayerPrefs.SetInt(key, value ? 1 : 0);
+	}
+
+	public static bool GetBool(string key)
+	{
+		return PlayerPrefs.GetInt(key) == 1;
+	}
+}
