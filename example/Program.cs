@@ -41,8 +41,9 @@ public static class Program
 	}
 
 	/// <summary>
-	/// wait S | press X Y | move X Y | release | ui X Y (a press on a UI element) | click NAME [true|false]
-	/// (a button wired to MoveCamera's public method) | background true|false | reload (PlayerPrefs kept).
+	/// wait S | press X Y | move X Y | release | ui X Y (a press on a UI element), each of these four with
+	/// its frame | click NAME [true|false] (a button wired to MoveCamera's public method) |
+	/// background true|false | reload (PlayerPrefs kept).
 	/// </summary>
 	public static void Do(string line)
 	{
@@ -56,12 +57,15 @@ public static class Program
 			case "press":
 			case "ui":
 				Engine.Press(Number(w[1]), Number(w[2]), w[0] == "ui");
+				Engine.Frame(FrameTime);
 				break;
 			case "move":
 				Engine.Move(Number(w[1]), Number(w[2]));
+				Engine.Frame(FrameTime);
 				break;
 			case "release":
 				Engine.Release();
+				Engine.Frame(FrameTime);
 				break;
 			case "click":
 				MethodInfo button = typeof(MoveCamera).GetMethod(w[1]);
@@ -81,12 +85,17 @@ public static class Program
 
 	static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-	/// <summary>The state, then each text that changed and each of MoveCamera's objects shown or hidden.</summary>
+	/// <summary>The state, the birds ahead, then each text that changed and each of MoveCamera's objects shown or hidden.</summary>
 	static void Print()
 	{
 		MoveCamera m = SingletonMonoBehaviour<MoveCamera>.Instance;
 		Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "state={0} x={1:F1} y={2:F1} z={3:F1} energy={4:F1} speed={5:F1} level={6} point={7}",
 			m.state, m.transform.position.x, m.transform.position.y, m.transform.position.z, m.energy, m.speed, m.playerLevel, m.point));
+		// The birds in sight ahead.
+		string ahead = string.Join("; ", SingletonMonoBehaviour<MainScript>.Instance.animalBox.transform.Cast<Transform>()
+			.Where(t => t.gameObject.activeSelf && t.position.z > m.transform.position.z).Select(t => t.gameObject.name + " " + t.position));
+		if (ahead != "")
+			Console.WriteLine("  ahead: " + ahead);
 		foreach (Text t in Engine.Objects.Select(g => g.GetComponent<Text>()).Where(t => t != null))
 		{
 			texts.TryGetValue(t, out string old);

@@ -24,7 +24,7 @@ public static class Scene
 		moveCamera.mainCamera.transform.SetParent(rig.transform);
 		moveCamera.subCamera = new GameObject("Sub Camera");
 		moveCamera.subCamera.AddComponent<Camera>();
-		moveCamera.minSpeed = 5;
+		moveCamera.minSpeed = 4;
 		moveCamera.clampHeight = 30;
 		moveCamera.clampWidth = 30;
 		moveCamera.fullEnergyColor = new Color(0.4f, 0.9f, 1);

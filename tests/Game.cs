@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -16,11 +17,37 @@ public static class Game
 		return SingletonMonoBehaviour<MoveCamera>.Instance;
 	}
 
+	/// <summary>A new scene, then stage select and the start button.</summary>
+	public static MoveCamera Flight(params (string key, int value)[] prefs)
+	{
+		MoveCamera m = New(prefs);
+		Run("click DisplayStageSelect", "click StartGame");
+		return m;
+	}
+
 	public static void Run(params string[] commands)
 	{
 		foreach (string command in commands)
 			Program.Do(command);
 	}
 
+	/// <summary>Frames until the condition holds (at most ten minutes of them).</summary>
+	public static void Until(Func<bool> done, float frameTime = Program.FrameTime)
+	{
+		for (int i = 0; i < 36000 && !done(); i++)
+			Engine.Frame(frameTime);
+		Assert.True(done());
+	}
+
+	/// <summary>An animal taken from its pool and put just ahead of the player, where the spawner would put one.</summary>
+	public static GameObject Ahead(GameObject prefab, float metres)
+	{
+		GameObject g = Pool.GetObjectPool(prefab).GetInstance();
+		g.transform.SetParent(Main.animalBox.transform);
+		g.transform.position = Main.player.transform.position + new Vector3(0, 0, metres);
+		return g;
+	}
+
 	public static MainScript Main => SingletonMonoBehaviour<MainScript>.Instance;
+	public static SoundManager Sound => SingletonMonoBehaviour<SoundManager>.Instance;
 }
