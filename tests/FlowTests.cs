@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -175,11 +174,7 @@ public class FlowTests
 	{
 		MoveCamera m = Game.Flight(Trained);
 		Game.Run("wait 12.2");
-		TextWriter console = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		Game.Run("click ShareDistance");
-		Console.SetOut(console);
-		Assert.Contains(Uri.EscapeDataString("I flew the winter sky " + m.totalDistance + " meters as a bird!"), output.ToString());
+		string output = Game.Output("click ShareDistance");
+		Assert.Contains(Uri.EscapeDataString("I flew the winter sky " + m.totalDistance + " meters as a bird!"), output);
 	}
 }

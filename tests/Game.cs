@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,23 @@ public static class Game
 	{
 		foreach (string command in commands)
 			Program.Do(command);
+	}
+
+	/// <summary>What the commands print.</summary>
+	public static string Output(params string[] commands)
+	{
+		TextWriter console = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			Run(commands);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return output.ToString();
 	}
 
 	/// <summary>Frames until the condition holds (at most ten minutes of them).</summary>
