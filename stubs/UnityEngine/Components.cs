@@ -9,13 +9,13 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public Color backgroundColor;
-		public float fieldOfView = 60;
 
 		/// <summary>The active camera tagged MainCamera.</summary>
 		public static Camera main => Engine.objects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy)
 			.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 
-		float focal => Screen.height / 2f / (float)Math.Tan(fieldOfView * Math.PI / 360);
+		// A 60 degree field of view.
+		float focal => Screen.height / 2f / (float)Math.Tan(Math.PI / 6);
 
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{

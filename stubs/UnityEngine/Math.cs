@@ -131,8 +131,6 @@ namespace UnityEngine
 			t = Mathf.Clamp(t, 0, 1);
 			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 		}
-
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F2}, {1:F2}, {2:F2}, {3:F2})", r, g, b, a);
 	}
 
 	public static class ColorUtility

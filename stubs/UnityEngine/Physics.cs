@@ -38,7 +38,7 @@ namespace UnityEngine
 	{
 		internal static HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
 
-		static IEnumerable<BoxCollider> Colliders() => Engine.objects.Where(g => g.activeInHierarchy)
+		static List<BoxCollider> Colliders() => Engine.objects.Where(g => g.activeInHierarchy)
 			.SelectMany(g => g.components.OfType<BoxCollider>()).ToList();
 
 		/// <summary>The nearest box on the ray within maxDistance, on a layer in the mask; a box the ray starts in is passed over.</summary>
@@ -81,7 +81,7 @@ namespace UnityEngine
 		// A trigger box that starts to overlap another box sends OnTriggerEnter to both objects.
 		internal static void Triggers()
 		{
-			List<BoxCollider> boxes = Colliders().ToList();
+			List<BoxCollider> boxes = Colliders();
 			HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
 			foreach (BoxCollider t in boxes.Where(b => b.isTrigger))
 				foreach (BoxCollider c in boxes.Where(c => c.gameObject != t.gameObject && Overlap(t, c)))
