@@ -93,8 +93,8 @@ public static class Scene
 		return g;
 	}
 
-	// Each object field still empty, and not one the game sets itself, gets an object of its type: a UI object (arrays of 11), a component
-	// on one, or a named sound or font asset.
+	// Each object field still empty, and not one the game sets itself, gets an object of its type: a UI
+	// object (arrays of 11), a component on one, or a named sound or font asset.
 	static void Fill(object owner, Transform canvas)
 	{
 		foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)

@@ -103,8 +103,7 @@ public class iTween : MonoBehaviour
 	{
 		Vector3 v = from + (to - from) * e;
 		if (type == "value")
-			foreach (MonoBehaviour m in gameObject.components.OfType<MonoBehaviour>().ToList())
-				m.Send((string)args["onupdate"], v.x);
+			gameObject.SendMessage((string)args["onupdate"], v.x);
 		else if (type == "rotate")
 			transform.eulerAngles = v;
 		else if (type == "scale")

@@ -81,6 +81,13 @@ namespace UnityEngine
 			return c;
 		}
 
+		/// <summary>Calls the method by name on every behaviour of the object that has it.</summary>
+		public void SendMessage(string methodName, object value)
+		{
+			foreach (MonoBehaviour m in components.OfType<MonoBehaviour>().ToList())
+				m.Send(methodName, value);
+		}
+
 		internal void Kill()
 		{
 			foreach (Transform child in transform)

@@ -89,10 +89,8 @@ namespace UnityEngine
 					now.Add((t, c));
 					if (touching.Contains((t, c)))
 						continue;
-					foreach (MonoBehaviour m in t.gameObject.components.OfType<MonoBehaviour>().ToList())
-						m.Send("OnTriggerEnter", c);
-					foreach (MonoBehaviour m in c.gameObject.components.OfType<MonoBehaviour>().ToList())
-						m.Send("OnTriggerEnter", t);
+					t.gameObject.SendMessage("OnTriggerEnter", c);
+					c.gameObject.SendMessage("OnTriggerEnter", t);
 				}
 			touching = now;
 		}
