@@ -437,11 +437,14 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 					SingletonMonoBehaviour<MainScript>.Instance.NotificationText((interval) + "M", SingletonMonoBehaviour<SoundManager>.Instance.SE_countDown[1], 3,false);
 
 					//ExSpace
-					if (totalDistance>500 && totalDistance % 1000 == 0)
+					if (interval>500 && interval % 1000 == 0)
 					{
 						SingletonMonoBehaviour<SoundManager>.Instance.PlayStopSE(SingletonMonoBehaviour<SoundManager>.Instance.SE_Bell,true);
 						if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo == 0)
+						{
+							interval += 500;
 							return;
+						}
 						int random = 1;
 						do
 						{
@@ -974,10 +977,12 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		StartCoroutine(SingletonMonoBehaviour<SoundManager>.Instance.FadeInBGM(SingletonMonoBehaviour<SoundManager>.Instance.BGM_main,1));
 
 		playPanel.SetActive(true);
-		// Touches pass through from GO onward; the panel itself closes half a second later.
+		// Touches pass through from GO onward; the panel itself closes half a second later, unless
+		// the game has been paused again.
 		pausePanel.GetComponent<Image>().raycastTarget = false;
 		yield return new WaitForSecondsRealtime(0.5f);
-		pausePanel.SetActive(false);
+		if (state != GameState.Pause)
+			pausePanel.SetActive(false);
 	}
 
 	// Start button press
@@ -1345,8 +1350,8 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		float timer = 0;
 		int _distance = _fromValue;
 		float fillTime = 2;
-		// Lerp ends at t of at most 1, so the last frame can stop short of _toValue. The exact-hit
-		// case is therefore handled after the loop.
+		// Lerp ends at t of at most 1, so the last frame can stop short of _toValue. Reaching the
+		// threshold is therefore checked again after the loop.
 		while (timer <= fillTime)
 		{
 			_distance = (int)Mathf.Lerp(_fromValue, _toValue, timer / fillTime);
@@ -1371,8 +1376,8 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 		//最終値に補正
         _distance = _toValue;
-        //ピッタリだったらレベルアップ
-        if (_distance == _levelUpValue)
+        //閾値に届いていたらレベルアップ
+        if (_distance >= _levelUpValue)
 		{
 			Coroutine levelUpCoroutine = StartCoroutine(LevelUp(_toValue, _levelUpValue));
 

@@ -36,6 +36,10 @@ public class FlowTests
 		Assert.True(m.playPanel.activeSelf && m.pausePanel.activeSelf);
 		Game.Run("wait 0.5");
 		Assert.False(m.pausePanel.activeSelf);
+
+		// A pause just after GO keeps its panel.
+		Game.Run("click Pause false", "wait 1.55", "background true", "wait 1");
+		Assert.True(m.pausePanel.activeSelf && m.resumeBtn.activeSelf);
 	}
 
 	[Fact]
@@ -134,6 +138,18 @@ public class FlowTests
 		Assert.Equal((100 + d) + "M / 2000M", m.rateText_Result.text);
 		Assert.Contains("UNLOCK! </color>NOON", Game.Main.notification.GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Equal(SingletonMonoBehaviour<ColorManager>.Instance.worldColorList[3].color, Camera.main.backgroundColor);
+	}
+
+	[Fact]
+	public void AMeterThatEndsJustShortOfItsTargetStillLevelsUp()
+	{
+		MoveCamera m = Game.Flight(Trained);
+		Game.Run("wait 10.1");
+		// 1000 M for level 1, then 1505 M from 0 against 1500, whose last frame at 45 fps stops short of 1500.
+		PlayerPrefs.SetInt("TOTAL_DISTANCE", 2505 - m.totalDistance);
+		Game.Run("wait 2.1");
+		Game.Until(() => m.rateText_Result.text == "5M / 2000M", 1 / 45f);
+		Assert.Equal(3, PlayerPrefs.GetInt("LEVEL"));
 	}
 
 	[Fact]
