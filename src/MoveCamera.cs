@@ -440,19 +440,17 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 					if (interval>500 && interval % 1000 == 0)
 					{
 						SingletonMonoBehaviour<SoundManager>.Instance.PlayStopSE(SingletonMonoBehaviour<SoundManager>.Instance.SE_Bell,true);
-						if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo == 0)
+						if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo != 0)
 						{
-							interval += 500;
-							return;
+							int random = 1;
+							do
+							{
+								random = UnityEngine.Random.Range(1, SingletonMonoBehaviour<MainScript>.Instance.startStageNo + 1);
+							}
+							while (random == SingletonMonoBehaviour<MainScript>.Instance.currentStageNo && SingletonMonoBehaviour<MainScript>.Instance.startStageNo != 1);
+							SingletonMonoBehaviour<MainScript>.Instance.currentStageNo = random;
+							SingletonMonoBehaviour<MainScript>.Instance.ChangeTime(SingletonMonoBehaviour<MainScript>.Instance.currentStageNo);
 						}
-						int random = 1;
-						do
-						{
-							random = UnityEngine.Random.Range(1, SingletonMonoBehaviour<MainScript>.Instance.startStageNo + 1);
-						}
-						while (random == SingletonMonoBehaviour<MainScript>.Instance.currentStageNo && SingletonMonoBehaviour<MainScript>.Instance.startStageNo != 1);
-						SingletonMonoBehaviour<MainScript>.Instance.currentStageNo = random;
-						SingletonMonoBehaviour<MainScript>.Instance.ChangeTime(SingletonMonoBehaviour<MainScript>.Instance.currentStageNo);
 					}
 				}
 
