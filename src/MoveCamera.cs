@@ -1498,7 +1498,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		SingletonMonoBehaviour<AdManager>.Instance.ShowBanner();
 		flashPanel.SetActive(false);
 
-		if (playerLevel < 10)
+		if (playerLevel < maxLevel)
 		{
 			for (int i = 2; i < animalImage_Result.Length; i++)
 			{
